@@ -1,0 +1,24 @@
+namespace AnimationOrTween {
+	/// <summary>
+	/// Direction is -1, 0 or 1.
+	/// </summary>
+	public enum Direction {
+		Reverse = -1,
+		Toggle = 0,
+		Forward = 1
+	}
+
+	/// <summary>
+	/// Signs follow Direction: -1 goes with Reverse, 1 with Forward.
+	/// </summary>
+	public enum DisableCondition {
+		DisableAfterReverse = -1,
+		DoNotDisable = 0,
+		DisableAfterForward = 1
+	}
+
+	public enum EnableCondition {
+		DoNothing = 0,
+		EnableThenPlay = 1
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// GooglePlay is the only value, so it is also the default.
+/// </summary>
+public enum RhythmBuildTarget {
+	GooglePlay
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+public class TileSet : ScriptableObject {
+
+    public Transform[] prefabs = new Transform[0];
+}
