@@ -1,4 +1,3 @@
-using Nortetec.Floor;
 using UnityEngine;
 
 public class BoundsEnter : MonoBehaviour

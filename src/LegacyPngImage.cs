@@ -22,7 +22,7 @@ public class LegacyPngImage : MonoBehaviour
         spriteRenderer.sprite = null;
         // Bytes are decoded as RGBA; the two false flags are passed as shown, and a missing
         // TextAsset fails here.
-        Nortetec.Image image = PngDecoder.DecodePng(data.bytes,ok_color_format.OK_COLOR_FORMAT_RGBA, false, false);
+        Nortetec.Image image = new Nortetec.Decoders.png_decoder().DecodePng(new Nortetec.Image(), data.bytes,ok_color_format.OK_COLOR_FORMAT_RGBA, false, false);
         spriteRenderer.sprite =image.GetSpriteFromImageData();
         yield break;
     }

@@ -1,5 +1,4 @@
 using Nortetec;
-using Nortetec.Floor;
 using System.Collections.Generic;
 using UnityEngine;
 

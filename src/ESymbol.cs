@@ -1,0 +1,11 @@
+/// <summary>
+/// Kinds of rhythm symbol.
+/// </summary>
+public enum ESymbol
+{
+    Note,
+    Silence,
+    Tuplet,
+    Separator,
+    Meter
+}

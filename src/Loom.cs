@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// Runs work on a background thread and hands results back to the main thread, in Loom's next
+/// Update.
+/// </summary>
+public class Loom : MonoBehaviour
+{
+    private static Loom current;
+    private readonly List<Action> queued = new List<Action>();
+
+    public static Loom instance()
+    {
+        if (current == null)
+        {
+            current = new GameObject("Loom").AddComponent<Loom>();
+        }
+        return current;
+    }
+
+    public void RunAsyncBg(Action action)
+    {
+        ThreadPool.QueueUserWorkItem(state =>
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        });
+    }
+
+    public void QueueOnMainThread(Action action)
+    {
+        lock (queued)
+        {
+            queued.Add(action);
+        }
+    }
+
+    void Update()
+    {
+        Action[] actions;
+        lock (queued)
+        {
+            actions = queued.ToArray();
+            queued.Clear();
+        }
+        foreach (Action action in actions)
+        {
+            action();
+        }
+    }
+}
