@@ -50,8 +50,8 @@ namespace Nortetec.Scene
                 UnityEngine.Application.Quit();
                 return;
             }
-            var previous = sceneStack[index - 1];
             sceneStack.RemoveAt (index-1);
+            var previous = sceneStack[index - 2];
             PreloadActions(previous);
             UnityEngine.Application.LoadLevel(previous);
         }
