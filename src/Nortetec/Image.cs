@@ -200,8 +200,8 @@ namespace Nortetec {
 
 			int k = 0;
 			Color c = new Color();
-			for (int x = width - 1; x >= 0; --x) {
-				for (int y = 0; y < height; ++y) {
+			for (int x = height - 1; x >= 0; --x) {
+				for (int y = 0; y < width; ++y) {
 
 					c.r = data[k++] / 255.0f;
 					c.g = data[k++] / 255.0f;
@@ -238,8 +238,8 @@ namespace Nortetec {
 
 			int k = 0;
 			Color c = new Color();
-			for (int x = width - 1; x >= 0; --x) {
-				for (int y = 0; y < height; ++y) {
+			for (int x = height - 1; x >= 0; --x) {
+				for (int y = 0; y < width; ++y) {
 
 					c.r = data[k++] / 255.0f;
 					c.g = data[k++] / 255.0f;

@@ -19,8 +19,11 @@ namespace UnityEngine
     /// <summary>Pixels are stored row by row, the bottom row first, as Unity lays them out.</summary>
     public class Texture2D : Texture
     {
-        private readonly Color[] pixels;
+        private Color[] stored;
         public TextureFormat format { get; private set; }
+
+        // Allocated on first use: pools make large textures that may never be filled.
+        private Color[] pixels { get { return stored ?? (stored = new Color[width * height]); } }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
@@ -29,7 +32,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             this.format = format;
-            pixels = new Color[width * height];
         }
 
         public void SetPixel(int x, int y, Color color)

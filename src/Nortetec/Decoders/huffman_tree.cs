@@ -23,8 +23,6 @@ namespace Nortetec.Decoders
                 bl_count[i] = 0;
             for (int i = 0; i < length; ++i)
                 bl_count[code_length[i]]++;
-            // Unused symbols (length 0) take no codes.
-            bl_count[0] = 0;
 
             int[] next_code = new int[MAX_CODE_LENGTH];
             int code = 0;
