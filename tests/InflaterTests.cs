@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using Nortetec.Decoders;
@@ -8,17 +7,6 @@ using Xunit;
 
 public class InflaterTests
 {
-    static byte[] Zlib(byte[] data, CompressionLevel level)
-    {
-        var raw = new MemoryStream();
-        using (var deflate = new DeflateStream(raw, level)) deflate.Write(data, 0, data.Length);
-        uint a = 1, b = 0;
-        foreach (byte x in data) { a = (a + x) % 65521; b = (b + a) % 65521; }
-        uint adler = (b << 16) | a;
-        return new byte[] { 0x78, 0x9c }.Concat(raw.ToArray())
-            .Concat(new[] { (byte)(adler >> 24), (byte)(adler >> 16), (byte)(adler >> 8), (byte)adler }).ToArray();
-    }
-
     static byte[] Inflate(byte[] stream, int piece, int outLength)
     {
         var inflater = new ok_inflater(false);
@@ -42,6 +30,7 @@ public class InflaterTests
         return output.buffer.Take(done).ToArray();
     }
 
+    /// <summary>More output than the 64 KiB ring buffer holds, fed a kilobyte at a time.</summary>
     [Theory]
     [InlineData(CompressionLevel.NoCompression)]
     [InlineData(CompressionLevel.Optimal)]
@@ -49,6 +38,6 @@ public class InflaterTests
     {
         var rnd = new Random(3);
         byte[] data = Enumerable.Range(0, 70000).Select(i => (byte)(i % 251 < 120 ? i % 7 : rnd.Next(256))).ToArray();
-        Assert.Equal(data, Inflate(Zlib(data, level), 1000, data.Length));
+        Assert.Equal(data, Inflate(PngWriter.Zlib(data, level), 1000, data.Length));
     }
 }

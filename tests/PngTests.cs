@@ -35,10 +35,19 @@ public static class PngWriter
         return BE((uint)data.Length).Concat(typed).Concat(BE(Crc(typed))).ToArray();
     }
 
+    /// <summary>NoCompression writes stored blocks here (the runtime's deflater may not).</summary>
     public static byte[] Zlib(byte[] data, CompressionLevel level)
     {
         var raw = new MemoryStream();
-        using (var deflate = new DeflateStream(raw, level)) deflate.Write(data, 0, data.Length);
+        if (level == CompressionLevel.NoCompression)
+            for (int i = 0; i < data.Length; i += 65535)
+            {
+                int n = Math.Min(65535, data.Length - i);
+                raw.Write(new[] { (byte)(i + n == data.Length ? 1 : 0), (byte)n, (byte)(n >> 8), (byte)~n, (byte)(~n >> 8) }, 0, 5);
+                raw.Write(data, i, n);
+            }
+        else
+            using (var deflate = new DeflateStream(raw, level)) deflate.Write(data, 0, data.Length);
         uint a = 1, b = 0;
         foreach (byte x in data) { a = (a + x) % 65521; b = (b + a) % 65521; }
         return new byte[] { 0x78, 0x9c }.Concat(raw.ToArray()).Concat(BE((b << 16) | a)).ToArray();
@@ -274,13 +283,15 @@ public class PngDecoderTests : EngineTest
     }
 
     [Theory]
-    [InlineData(CompressionLevel.NoCompression, 1)]
-    [InlineData(CompressionLevel.Fastest, 3)]
-    [InlineData(CompressionLevel.Optimal, 7)]
-    public void DecodesStoredFixedAndDynamicBlocksOverSplitData(CompressionLevel level, int pieces)
+    [InlineData(CompressionLevel.NoCompression, 40, 0, 3)]
+    [InlineData(CompressionLevel.Optimal, 2, 1, 2)]
+    [InlineData(CompressionLevel.Optimal, 40, 2, 7)]
+    public void DecodesStoredFixedAndDynamicBlocksOverSplitData(CompressionLevel level, int width, int blockType, int pieces)
     {
-        byte[][] rows = Rows(40, 30, 4, (x, y) => x < 20 ? PngWriter.Pixel(x % 7, y % 5) : new byte[] { (byte)(x * y), (byte)(x ^ y), 7, 9 });
-        Image image = Decode(PngWriter.Png(40, 30, 6, 8, PngWriter.Filter(rows, 4), 0, level, pieces));
+        byte[][] rows = Rows(width, 30, 4, (x, y) => x < 20 ? PngWriter.Pixel(x % 7, y % 5) : new byte[] { (byte)(x * y), (byte)(x ^ y), 7, 9 });
+        byte[] filtered = PngWriter.Filter(rows, 4);
+        Assert.Equal(blockType, (PngWriter.Zlib(filtered, level)[2] >> 1) & 3);
+        Image image = Decode(PngWriter.Png(width, 30, 6, 8, filtered, 0, level, pieces));
         Assert.Equal(rows.SelectMany(r => r).ToArray(), image.data);
     }
 
