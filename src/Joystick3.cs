@@ -87,6 +87,7 @@ public class Joystick3 : MonoBehaviour {
         defaultRect.y += transform.position.y * Screen.height;
 
         transform.position = new Vector3(0, 0, transform.position.z);
+        gui.pixelInset = defaultRect;
 
         if (touchPad)
         {

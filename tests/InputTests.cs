@@ -131,12 +131,13 @@ public class InputTests : EngineTest
     }
 
     /// <summary>Built as a scene holds it: its fields are set before Awake.</summary>
-    static Joystick3 Stick(string name, Rect inset, bool touchPad)
+    static Joystick3 Stick(string name, Rect inset, bool touchPad, float x = 0, float y = 0)
     {
         Joystick3 stick = null;
         EngineHost.Build(() =>
         {
             var go = new GameObject(name);
+            go.transform.position = new Vector3(x, y, 0);
             go.transform.localScale = new Vector3(0.2f, 0.2f, 0);
             GUITexture texture = go.AddComponent<GUITexture>();
             texture.pixelInset = inset;
@@ -151,7 +152,7 @@ public class InputTests : EngineTest
     public void Joystick3GivesStickPositionsWithADeadZoneAndPadOffsets()
     {
         Stick("Old", new Rect(0, 0, 10, 10), false).SendMessage("Disable");
-        Joystick3 stick = Stick("Stick", new Rect(100, 100, 100, 100), false);
+        Joystick3 stick = Stick("Stick", new Rect(0, 50, 100, 100), false, 0.1f, 0.1f);
         Joystick3 pad = Stick("Pad", new Rect(600, 100, 200, 200), true);
         Press(250, 165);
         Assert.Equal(new Vector2(1, 0), stick.position);
