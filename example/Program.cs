@@ -57,7 +57,7 @@ public static class Program
                 MethodInfo method = controller.GetType().GetMethods()
                     .FirstOrDefault(m => m.Name == parts[0] && m.GetParameters().Length == parts.Length - 1);
                 if (method == null) continue;
-                object result = method.Invoke(controller, parts.Skip(1).ToArray());
+                method.Invoke(controller, parts.Skip(1).ToArray());
                 return;
             }
             Console.WriteLine("No button " + parts[0] + " in this scene");

@@ -93,10 +93,14 @@ public static class PngWriter
     /// <summary>An 8-bit RGBA image whose pixel (x, y), y from the top, is (x*40, y*50, x+y, 255 - x*10).</summary>
     public static byte[] Pixel(int x, int y) { return new[] { (byte)(x * 40), (byte)(y * 50), (byte)(x + y), (byte)(255 - x * 10) }; }
 
+    public static byte[][] Rows(int width, int height, Func<int, int, byte[]> sample)
+    {
+        return Enumerable.Range(0, height).Select(y => Enumerable.Range(0, width).SelectMany(x => sample(x, y)).ToArray()).ToArray();
+    }
+
     public static byte[] RgbaPng(int width, int height)
     {
-        byte[][] rows = Enumerable.Range(0, height).Select(y => Enumerable.Range(0, width).SelectMany(x => Pixel(x, y)).ToArray()).ToArray();
-        return Png(width, height, 6, 8, Filter(rows, 4));
+        return Png(width, height, 6, 8, Filter(Rows(width, height, Pixel), 4));
     }
 }
 
@@ -207,11 +211,6 @@ public class PngDecoderTests : EngineTest
         return Enumerable.Range(0, height).SelectMany(y => Enumerable.Range(0, width).SelectMany(x => pixel(x, y))).ToArray();
     }
 
-    static byte[][] Rows(int width, int height, int bytesPerPixel, Func<int, int, byte[]> sample)
-    {
-        return Enumerable.Range(0, height).Select(y => Enumerable.Range(0, width).SelectMany(x => sample(x, y)).ToArray()).ToArray();
-    }
-
     [Theory]
     [InlineData(0, 8)]
     [InlineData(0, 16)]
@@ -226,7 +225,7 @@ public class PngDecoderTests : EngineTest
         int channels = new[] { 1, 0, 3, 0, 2, 0, 4 }[colorType], bytes = depth / 8;
         // Channel c of pixel (x, y) is v = x*30 + y*20 + c*50 (mod 256); 16-bit samples repeat it.
         Func<int, int, int, byte> v = (x, y, c) => (byte)(x * 30 + y * 20 + c * 50);
-        byte[][] rows = Rows(6, 5, channels * bytes, (x, y) => Enumerable.Range(0, channels).SelectMany(c => Enumerable.Repeat(v(x, y, c), bytes)).ToArray());
+        byte[][] rows = PngWriter.Rows(6, 5, (x, y) => Enumerable.Range(0, channels).SelectMany(c => Enumerable.Repeat(v(x, y, c), bytes)).ToArray());
         Image image = Decode(PngWriter.Png(6, 5, colorType, depth, PngWriter.Filter(rows, channels * bytes)));
         Func<int, int, byte[]> rgba = (x, y) => channels == 1 ? new[] { v(x, y, 0), v(x, y, 0), v(x, y, 0), (byte)255 }
             : channels == 2 ? new[] { v(x, y, 0), v(x, y, 0), v(x, y, 0), v(x, y, 1) }
@@ -249,7 +248,7 @@ public class PngDecoderTests : EngineTest
     {
         byte[] plte = PngWriter.Chunk("PLTE", new byte[] { 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 110, 120 });
         byte[] trns = PngWriter.Chunk("tRNS", new byte[] { 0, 128 });
-        byte[][] indices = Rows(5, 2, 1, (x, y) => new[] { (byte)((x + y) % 4) });
+        byte[][] indices = PngWriter.Rows(5, 2, (x, y) => new[] { (byte)((x + y) % 4) });
         Image palette = Decode(PngWriter.Png(5, 2, 3, 8, PngWriter.Filter(indices, 1), 0, CompressionLevel.Optimal, 1, plte, trns));
         byte[] alphas = { 0, 128, 255, 255 };
         Assert.Equal(Expected(5, 2, (x, y) => { int i = (x + y) % 4; return new[] { (byte)(10 + 30 * i), (byte)(20 + 30 * i), (byte)(30 + 30 * i), alphas[i] }; }), palette.data);
@@ -288,7 +287,7 @@ public class PngDecoderTests : EngineTest
     [InlineData(CompressionLevel.Optimal, 40, 2, 7)]
     public void DecodesStoredFixedAndDynamicBlocksOverSplitData(CompressionLevel level, int width, int blockType, int pieces)
     {
-        byte[][] rows = Rows(width, 30, 4, (x, y) => x < 20 ? PngWriter.Pixel(x % 7, y % 5) : new byte[] { (byte)(x * y), (byte)(x ^ y), 7, 9 });
+        byte[][] rows = PngWriter.Rows(width, 30, (x, y) => x < 20 ? PngWriter.Pixel(x % 7, y % 5) : new byte[] { (byte)(x * y), (byte)(x ^ y), 7, 9 });
         byte[] filtered = PngWriter.Filter(rows, 4);
         Assert.Equal(blockType, (PngWriter.Zlib(filtered, level)[2] >> 1) & 3);
         Image image = Decode(PngWriter.Png(width, 30, 6, 8, filtered, 0, level, pieces));
@@ -307,13 +306,13 @@ public class PngDecoderTests : EngineTest
         Decode(PngWriter.Png(4, 4, 2, 4, new byte[0]));
         Assert.Contains("Error: Invalid combination of color type (2) and bit depth 4", EngineHost.log);
 
-        byte[][] rows = Rows(2, 2, 4, PngWriter.Pixel);
+        byte[][] rows = PngWriter.Rows(2, 2, PngWriter.Pixel);
         byte[] filtered = PngWriter.Filter(rows, 4);
         filtered[0] = 7;
         Decode(PngWriter.Png(2, 2, 6, 8, filtered));
         Assert.Contains("Error: Invalid filter type: 7", EngineHost.log);
 
-        byte[] corrupt = PngWriter.Png(4, 4, 6, 8, PngWriter.Filter(Rows(4, 4, 4, PngWriter.Pixel), 4), 0, CompressionLevel.Fastest);
+        byte[] corrupt = PngWriter.Png(4, 4, 6, 8, PngWriter.Filter(PngWriter.Rows(4, 4, PngWriter.Pixel), 4), 0, CompressionLevel.Fastest);
         corrupt[8 + 25 + 8 + 2] = 0xff;
         Decode(corrupt);
         Assert.Contains("Error: inflater Error", EngineHost.log);

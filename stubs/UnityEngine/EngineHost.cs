@@ -378,7 +378,6 @@ namespace UnityEngine
             if (yielded is WaitForSeconds) c.resumeAt = Time.time + ((WaitForSeconds)yielded).seconds;
             else if (yielded is WaitForEndOfFrame) c.endOfFrameAt = inEndOfFrame ? frameCount + 1 : frameCount;
             else if (yielded is Coroutine && !((Coroutine)yielded).done) c.waitingFor = (Coroutine)yielded;
-            else if (yielded is WWW) throw new NotSupportedException("WWW is not supported by the Unity stand-in");
         }
 
         // ---- instantiation ----
@@ -418,16 +417,10 @@ namespace UnityEngine
             map[source] = copy;
             map[source.transform] = copy.transform;
             if (!source.activeSelf) copy.SetActive(false);
+            if (parent != null) copy.transform.parent = parent;
             copy.transform.localPosition = source.transform.localPosition;
             copy.transform.localRotation = source.transform.localRotation;
             copy.transform.localScale = source.transform.localScale;
-            if (parent != null)
-            {
-                copy.transform.parent = parent;
-                copy.transform.localPosition = source.transform.localPosition;
-                copy.transform.localRotation = source.transform.localRotation;
-                copy.transform.localScale = source.transform.localScale;
-            }
             foreach (Component c in source.components)
             {
                 if (c is Transform || c.destroyed) continue;

@@ -207,17 +207,17 @@ namespace Nortetec.Decoders
         }
 
         /// <summary>
-        /// Decodes the next code of tree from the bits at offset, giving its symbol and length, or
-        /// false: -1 when the bits are not there yet, -2 for an invalid code.
+        /// Peeks the next code of tree: its symbol (code_bits long, not yet consumed), or -1 when
+        /// its bits are not there yet, -2 for an invalid code.
         /// </summary>
-        int decode(huffman_tree tree, int offset, out int code_bits)
+        int decode(huffman_tree tree, out int code_bits)
         {
             code_bits = 0;
             fill_bits();
-            int available = input_buffer_bits - offset;
+            int available = input_buffer_bits;
             if (available <= 0)
                 return -1;
-            int entry = tree.lookup_table[(int)(input_buffer >> offset) & tree.bit_mask];
+            int entry = tree.lookup_table[(int)input_buffer & tree.bit_mask];
             code_bits = entry >> 9;
             if (code_bits == 0)
                 return available >= tree.bits ? -2 : -1;
@@ -407,7 +407,7 @@ namespace Nortetec.Decoders
                 return true;
             }
             int code_bits;
-            int symbol = decode(code_length_huffman, 0, out code_bits);
+            int symbol = decode(code_length_huffman, out code_bits);
             if (symbol == -2)
                 return fail("Invalid code length code");
             if (symbol < 0)
@@ -437,7 +437,7 @@ namespace Nortetec.Decoders
         bool read_literal()
         {
             int code_bits;
-            int symbol = decode(current_literal, 0, out code_bits);
+            int symbol = decode(current_literal, out code_bits);
             if (symbol == -2 || symbol > 285)
                 return fail("Invalid literal/length code");
             if (symbol < 0)
@@ -466,7 +466,7 @@ namespace Nortetec.Decoders
         bool read_distance()
         {
             int code_bits;
-            int symbol = decode(current_distance, 0, out code_bits);
+            int symbol = decode(current_distance, out code_bits);
             if (symbol == -2 || symbol >= 30)
                 return fail("Invalid distance code");
             if (symbol < 0)
