@@ -144,9 +144,9 @@ namespace UnityEngine
                 if (!c.done && c.waitingFor == null && c.endOfFrameAt < 0 && c.frame < frameCount && c.resumeAt <= Time.time)
                     Step(c);
             ForEachBehaviour("LateUpdate", true);
-            foreach (EventType type in Input.GuiEvents())
+            foreach (Event e in Input.GuiEvents())
             {
-                Event.current = new Event { type = type, mousePosition = Input.GuiMousePosition(), character = Input.typedCharacter };
+                Event.current = e;
                 ForEachBehaviour("OnGUI", true);
             }
             Event.current = null;

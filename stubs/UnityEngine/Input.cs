@@ -74,16 +74,23 @@ namespace UnityEngine
             return new Vector2(mousePosition.x, Screen.height - mousePosition.y);
         }
 
-        /// <summary>OnGUI runs for Layout, once for each mouse or key event of the frame, then for Repaint.</summary>
-        internal static List<EventType> GuiEvents()
+        /// <summary>
+        /// OnGUI runs for Layout, once for each mouse or key event of the frame, then for Repaint. The
+        /// character typed in the frame goes with one key event only.
+        /// </summary>
+        internal static List<Event> GuiEvents()
         {
-            var events = new List<EventType> { EventType.Layout };
-            if (mouse && !lastMouse) events.Add(EventType.MouseDown);
-            if (!mouse && lastMouse) events.Add(EventType.MouseUp);
+            var types = new List<EventType> { EventType.Layout };
+            var keysDown = new List<KeyCode>();
+            if (mouse && !lastMouse) types.Add(EventType.MouseDown);
+            if (!mouse && lastMouse) types.Add(EventType.MouseUp);
             foreach (KeyCode k in keys)
-                if (!lastKeys.Contains(k)) events.Add(EventType.KeyDown);
-            if (typedCharacter != '\0' && events.IndexOf(EventType.KeyDown) < 0) events.Add(EventType.KeyDown);
-            events.Add(EventType.Repaint);
+                if (!lastKeys.Contains(k)) keysDown.Add(k);
+            if (keysDown.Count == 0 && typedCharacter != '\0') keysDown.Add(KeyCode.None);
+            var events = types.ConvertAll(t => new Event { type = t, mousePosition = GuiMousePosition() });
+            for (int i = 0; i < keysDown.Count; i++)
+                events.Add(new Event { type = EventType.KeyDown, keyCode = keysDown[i], mousePosition = GuiMousePosition(), character = i == 0 ? typedCharacter : '\0' });
+            events.Add(new Event { type = EventType.Repaint, mousePosition = GuiMousePosition() });
             return events;
         }
     }
