@@ -9,6 +9,7 @@ using Object = UnityEngine.Object;
 /// player, then prints what the screen shows.
 ///   Name or Name:value   presses a button: calls that public method on the scene's controller
 ///   click:objectName     clicks a list item (its OnClick, which NGUI sends)
+///   drag:iconName        swipes the grid until it centres on that icon
 ///   widget=value         sets a toggle or a popup and calls the handler the scene wires to it
 /// </summary>
 public static class Program
@@ -24,7 +25,8 @@ public static class Program
         foreach (string step in args)
         {
             Console.WriteLine("> " + step);
-            Play(step);
+            try { Play(step); }
+            catch (Exception e) when (e is ArgumentException || e is FormatException) { Console.WriteLine(e.Message); }
             EngineHost.Frames(FramesPerStep);
             Print();
             if (EngineHost.quitRequested) break;
@@ -39,12 +41,22 @@ public static class Program
         {
             Find(step.Substring(6)).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
+        else if (step.StartsWith("drag:"))
+        {
+            Transform icon = Find(step.Substring(5)).transform;
+            UICenterOnChild grid = icon.parent == null ? null : icon.parent.GetComponent<UICenterOnChild>();
+            if (grid == null) throw new ArgumentException(icon.name + " is not in a grid to swipe");
+            grid.CenterOn(icon);
+        }
         else if (eq > 0)
         {
             GameObject widget = Find(step.Substring(0, eq));
             string value = step.Substring(eq + 1);
+            UIPopupList popup = widget.GetComponent<UIPopupList>();
             if (widget.GetComponent<UIToggle>() != null) widget.GetComponent<UIToggle>().value = bool.Parse(value);
-            else widget.GetComponent<UIPopupList>().value = value;
+            else if (popup == null) throw new ArgumentException(widget.name + " is neither a toggle nor a popup");
+            else if (!popup.items.Contains(value)) throw new ArgumentException(widget.name + " has no item " + value);
+            else popup.value = value;
             OnChange change = widget.GetComponent<OnChange>();
             if (change != null) change.target.GetType().GetMethod(change.method).Invoke(change.target, null);
         }
@@ -53,7 +65,8 @@ public static class Program
             string[] parts = step.Split(new[] { ':' }, 2);
             foreach (MonoBehaviour controller in Object.FindObjectsOfType<MonoBehaviour>())
             {
-                if (controller.GetType().Assembly != typeof(LevelManager).Assembly) continue;
+                // The scene's own controllers: not the singletons kept across loads.
+                if (controller.GetType().Assembly != typeof(LevelManager).Assembly || EngineHost.KeptOnLoad(controller.gameObject)) continue;
                 MethodInfo method = controller.GetType().GetMethods()
                     .FirstOrDefault(m => m.Name == parts[0] && m.GetParameters().Length == parts.Length - 1);
                 if (method == null) continue;
@@ -91,7 +104,8 @@ public static class Program
             if (sprite != null && sprite.spriteName != null) Console.WriteLine("  " + Path(t) + ": <" + sprite.spriteName + ">");
             if (go.GetComponent<UIButton>() != null) Console.WriteLine("  (" + go.name + (go.GetComponent<UIButton>().isEnabled ? ")" : ": disabled)"));
             if (go.GetComponent<UIToggle>() != null) Console.WriteLine("  [" + go.name + "=" + go.GetComponent<UIToggle>().value + "]");
-            if (go.GetComponent<UIPopupList>() != null) Console.WriteLine("  [" + go.name + "=" + go.GetComponent<UIPopupList>().value + "]");
+            UIPopupList popup = go.GetComponent<UIPopupList>();
+            if (popup != null) Console.WriteLine("  [" + go.name + "=" + popup.value + " | " + string.Join(", ", popup.items.ToArray()) + "]");
         }
         for (; urlsShown < EngineHost.openedUrls.Count; urlsShown++) Console.WriteLine("  opened " + EngineHost.openedUrls[urlsShown]);
         if (EngineHost.quitRequested) Console.WriteLine("  quit");

@@ -23,6 +23,9 @@ public class MenuTests : EngineTest
         Load("main_menu");
         Assert.Equal("User: Ann", Find<UILabel>("Label").text);
         Assert.Null(Find<UIButton>("GetPro"));
+        Step("PlayGame");
+        Step("Back");
+        Assert.Equal("main_menu", EngineHost.loadedScene);
         Step("PlayFree");
         Assert.Equal("freeplay_select", EngineHost.loadedScene);
         Step("Return");
@@ -116,7 +119,7 @@ public class MenuTests : EngineTest
 
     static string RequirementsText(string level)
     {
-        Find<UICenterOnChild>("Grid").CenterOn(Find<Transform>(level).transform);
+        Step("drag:" + level);
         Assert.False(Find<UIButton>("LoadLevel").isEnabled);
         return Find<UILabel>("LevelDescription").text;
     }
@@ -199,6 +202,7 @@ public class MenuTests : EngineTest
         Assert.Equal("New user name", Find<UILabel>("Title").text);
         Step("AddUser:Ann");
         Step("ButtonAddPressed");
+        Assert.Null(Find<UILabel>("Title"));
         Assert.Equal("Player", LevelManager.GetUsers().currentUser.name);
         Step("click:Ann");
         Assert.Equal("Ann", LevelManager.GetUsers().currentUser.name);

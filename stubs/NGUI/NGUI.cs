@@ -83,14 +83,15 @@ public class UIEventListener : MonoBehaviour
     }
 }
 
-/// <summary>Records the direction it was last played in; no animation runs.</summary>
+/// <summary>
+/// No animation runs: played forward its object stays shown; played backward it is deactivated, as a
+/// window set to disable after the reverse play is.
+/// </summary>
 public class UIPlayAnimation : MonoBehaviour
 {
-    public bool playedForward { get; private set; }
-
     public void Play(bool forward)
     {
-        playedForward = forward;
+        if (!forward) gameObject.SetActive(false);
     }
 }
 

@@ -91,6 +91,12 @@ namespace UnityEngine
             scenes[name] = build;
         }
 
+        /// <summary>Whether a scene load keeps the object (DontDestroyOnLoad on it or its root).</summary>
+        public static bool KeptOnLoad(GameObject go)
+        {
+            return go.transform.root.gameObject.keepOnLoad;
+        }
+
         internal static bool HasScene(string name)
         {
             return scenes.ContainsKey(name);
