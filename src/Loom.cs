@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Runs work on a background thread and hands results back to the main thread, in Loom's next
-/// Update.
+/// Update. Its object is kept across scene loads.
 /// </summary>
 public class Loom : MonoBehaviour
 {
@@ -14,9 +14,12 @@ public class Loom : MonoBehaviour
 
     public static Loom instance()
     {
-        if (current == null)
+        // A plain reference test: Unity's own == may only run on the main thread, and the
+        // background job asks for the Loom too.
+        if ((object)current == null)
         {
             current = new GameObject("Loom").AddComponent<Loom>();
+            DontDestroyOnLoad(current.gameObject);
         }
         return current;
     }

@@ -71,10 +71,13 @@ public class TexturePool {
     }
 
     /// <summary>
-    /// Recycling the same id twice throws, since the dictionary rejects duplicate keys.
+    /// Only textures of the pool's size are kept. Recycling the same id twice throws, since the
+    /// dictionary rejects duplicate keys.
     /// </summary>
     public void Recycle(Texture2D t, string id)
     {
+        if (t.width != w || t.height != h)
+            return;
         freeTextures.Add(t);
         dict.Add(id, t);
     }

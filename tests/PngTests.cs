@@ -123,20 +123,28 @@ public class PngTests : EngineTest
     }
 
     [Fact]
-    public void PngImageDecodesInTheBackgroundIntoAPooledTexture()
+    public void PngImageDecodesAPaletteInTheBackgroundIntoAPooledTexture()
     {
+        // Entry i of the palette is (200 - 50i, 10 + 20i, 30 + i, 60i), pixel (x, y) takes entry (x + y) % 4.
+        byte[] plte = PngWriter.Chunk("PLTE", new byte[] { 200, 10, 30, 150, 30, 31, 100, 50, 32, 50, 70, 33 });
+        byte[] trns = PngWriter.Chunk("tRNS", new byte[] { 0, 60, 120, 180 });
+        Func<int, int, byte[]> pixel = (x, y) => { int i = (x + y) % 4; return new[] { (byte)(200 - 50 * i), (byte)(10 + 20 * i), (byte)(30 + i), (byte)(60 * i) }; };
+        byte[][] indices = PngWriter.Rows(5, 3, (x, y) => new[] { (byte)((x + y) % 4) });
         var go = new GameObject("Background");
         SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
         PngImage png = go.AddComponent<PngImage>();
-        png.data = new TextAsset("bg1", PngWriter.RgbaPng(5, 3));
+        png.data = new TextAsset("bg1", PngWriter.Png(5, 3, 3, 8, PngWriter.Filter(indices, 1), 0, CompressionLevel.Optimal, 1, plte, trns));
         FramesUntil(() => renderer.sprite != null);
         Texture2D texture = renderer.sprite.texture;
         Assert.Equal(new Rect(0, 0, 5, 3), renderer.sprite.rect);
-        AssertTexel(texture, 0, 2, PngWriter.Pixel(0, 0));
-        AssertTexel(texture, 4, 0, PngWriter.Pixel(4, 2));
+        AssertTexel(texture, 0, 2, pixel(0, 0));
+        AssertTexel(texture, 4, 0, pixel(4, 2));
+        AssertTexel(texture, 3, 1, pixel(3, 1));
         UnityEngine.Object.Destroy(go);
         EngineHost.Frame();
-        Assert.Same(texture, Image.texturePool.getTexture("bg1", 2048, 2048));
+        Texture2D next = Image.texturePool.getTexture("bg1", 2048, 2048);
+        Assert.NotSame(texture, next);
+        Assert.Equal(2048, next.width);
     }
 
     [Fact]
@@ -233,6 +241,8 @@ public class PngDecoderTests : EngineTest
             : new[] { v(x, y, 0), v(x, y, 1), v(x, y, 2), v(x, y, 3) };
         Assert.Equal(Expected(6, 5, rgba), image.data);
         Assert.Equal(channels % 2 == 0, image.has_alpha);
+        image = Decode(PngWriter.Png(6, 5, colorType, depth, PngWriter.Filter(rows, channels * bytes)), ok_color_format.OK_COLOR_FORMAT_ARGB);
+        Assert.Equal(Expected(6, 5, (x, y) => { byte[] p = rgba(x, y); return new[] { p[3], p[0], p[1], p[2] }; }), image.data);
     }
 
     [Fact]

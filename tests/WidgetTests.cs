@@ -313,8 +313,10 @@ public class WidgetTests : EngineTest
         Assert.Equal(0, stack.Count);
 
         var numbers = new JsonStack<int>();
+        numbers.Push(5);
         numbers.Push(0);
-        Assert.Equal(0, numbers.Pop());
-        Assert.Equal(1, numbers.Count);
+        numbers.Push(7);
+        Assert.Equal(new[] { 7, 0, 5 }, new[] { numbers.Pop(), numbers.Pop(), numbers.Pop() });
+        Assert.Equal(0, numbers.Count);
     }
 }

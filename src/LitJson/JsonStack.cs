@@ -36,9 +36,8 @@ public class JsonStack<T>
 		public T Pop()
 		{
 			T ret = this.Peek();
-			// Removes only when the top differs from default(T), so an empty stack stays
-			// unchanged.
-			if (EqualityComparer<T>.Default.Equals(ret, defaultItem) == false)
+			// An empty stack stays unchanged and gives default(T).
+			if (this.Count > 0)
 			{
 				mList.RemoveAt(this.Count - 1);
 			}

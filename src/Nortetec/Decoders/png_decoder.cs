@@ -970,6 +970,7 @@ namespace Nortetec.Decoders
         bool transform_scanline(buffer_t src, uint width) 
         {
             uint dest_scanline_bytes = (uint)(image.width * 4);
+            bool alpha_first = color_format == ok_color_format.OK_COLOR_FORMAT_ARGB;
 
 
             if (interlace_method == 0) 
@@ -1027,21 +1028,30 @@ namespace Nortetec.Decoders
                     palette_ptr += ((uint)(src[0] * 4));
                     src += 1;
 
-                    dest[0] = palette_ptr[0];
-                    dest += 1;
-                    palette_ptr += (1);
-
-
-                    dest[0] = palette_ptr[0];
-                    dest += 1;
-                    palette_ptr += (1);
+                    if (alpha_first)
+                    {
+                        dest[0] = palette_ptr[3];
+                        dest += 1;
+                    }
 
                     dest[0] = palette_ptr[0];
                     dest += 1;
                     palette_ptr += (1);
 
+
                     dest[0] = palette_ptr[0];
                     dest += 1;
+                    palette_ptr += (1);
+
+                    dest[0] = palette_ptr[0];
+                    dest += 1;
+                    palette_ptr += (1);
+
+                    if (!alpha_first)
+                    {
+                        dest[0] = palette_ptr[0];
+                        dest += 1;
+                    }
                     palette_ptr += (1);
                 }
             }
@@ -1201,6 +1211,12 @@ namespace Nortetec.Decoders
                     }
 
 
+                    if (alpha_first)
+                    {
+                        dest[0] = (byte)(a);
+                        dest += 1;
+                    }
+
                     if (should_byteswap) 
                     {
                         dest[0] = (byte)(b);
@@ -1212,8 +1228,11 @@ namespace Nortetec.Decoders
                         dest[0] = (byte)(r);
                         dest += 1;
 
-                        dest[0] = (byte)(a);
-                        dest += 1;
+                        if (!alpha_first)
+                        {
+                            dest[0] = (byte)(a);
+                            dest += 1;
+                        }
                     } 
                     else 
                     {
@@ -1226,9 +1245,11 @@ namespace Nortetec.Decoders
                         dest[0] = (byte)(b);
 
                         dest += 1;
-                        dest[0] = (byte)(a);
-
-                        dest += 1;
+                        if (!alpha_first)
+                        {
+                            dest[0] = (byte)(a);
+                            dest += 1;
+                        }
                     }
                 }
 
