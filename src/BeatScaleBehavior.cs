@@ -11,11 +11,12 @@ public class BeatScaleBehavior : BeatBehaviour
 		public List<Transform> objectsAffected = new List<Transform> ();
 	
 		/// <summary>
-		/// Must stay index-aligned with objectsAffected; Start and Insert add to both.
+		/// Must stay index-aligned with objectsAffected; Awake and Insert add to both. Awake runs
+		/// before any Start, so a subscriber's Insert in its Start comes after.
 		/// </summary>
 		private List<Vector3> initialScales = new List<Vector3> ();
 		// Use this for initialization
-		protected void Start ()
+		protected void Awake ()
 		{
 				for (int i=0; i<objectsAffected.Count; i++) {
 						initialScales.Add (objectsAffected [i].localScale);	

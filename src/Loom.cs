@@ -24,6 +24,12 @@ public class Loom : MonoBehaviour
         return current;
     }
 
+    // Dropped here on the main thread, so the next instance() makes a new Loom.
+    void OnDestroy()
+    {
+        current = null;
+    }
+
     public void RunAsyncBg(Action action)
     {
         ThreadPool.QueueUserWorkItem(state =>

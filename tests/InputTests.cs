@@ -48,12 +48,14 @@ public class InputTests : EngineTest
         EngineHost.Frame();
     }
 
+    static readonly string[] Notes = { "C", "CS", "D", "DS", "E", "F", "FS", "G", "GS", "A", "AS", "B" };
+
     [Fact]
     public void ChordButtonsReadPressesAndShowTranslatedMarkedLabels()
     {
         ChordsNoteTranslationSetting.SetNoteTranslation(NoteTranslation.German);
         var input = new ChordsInputController();
-        input.SetControllerPrefab(Controller("C", "CS", "D", "DS", "E", "F", "FS", "G", "GS", "A", "AS", "B"));
+        input.SetControllerPrefab(Controller(Notes));
         input.enable();
         Joystick3[] keys = Object.FindObjectsOfType<Joystick3>();
         Assert.Equal("H", keys[11].GetComponentInChildren<GUIText>().text);
@@ -83,6 +85,30 @@ public class InputTests : EngineTest
         input.disable();
         EngineHost.Frame();
         Assert.Empty(Object.FindObjectsOfType<JoystickController>());
+    }
+
+    static Touch Finger(int id, float x, TouchPhase phase)
+    {
+        return new Touch { fingerId = id, position = new Vector2(x, 50), phase = phase };
+    }
+
+    [Fact]
+    public void OnAPhoneEachFingerPressesAndLiftsItsOwnChordButton()
+    {
+        EngineHost.SetPlatform(RuntimePlatform.Android);
+        var input = new ChordsInputController();
+        input.SetControllerPrefab(Controller(Notes));
+        input.enable();
+        EngineHost.SetTouches(Finger(0, 40, TouchPhase.Began), Finger(1, 350, TouchPhase.Began));
+        EngineHost.Frame();
+        Assert.True(input.ButtonDown(InputProcess.ButtonType.F1));
+        Assert.True(input.ButtonDown(InputProcess.ButtonType.F5));
+        Assert.False(input.Button(InputProcess.ButtonType.F2));
+        EngineHost.SetTouches(Finger(0, 40, TouchPhase.Ended), Finger(1, 350, TouchPhase.Stationary));
+        EngineHost.Frame();
+        Assert.True(input.ButtonUp(InputProcess.ButtonType.F1));
+        Assert.True(input.Button(InputProcess.ButtonType.F5));
+        Assert.False(input.ButtonDown(InputProcess.ButtonType.F5));
     }
 
     [Fact]

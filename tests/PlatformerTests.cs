@@ -75,10 +75,12 @@ public class PlatformerTests : EngineTest
     {
         GameObject shooter = Body("Shooter", Vector3.zero);
         GameObject bullet = Body("Bullet", new Vector3(1, 0, 0));
+        bullet.GetComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.1f);
         bullet.AddComponent<DieOnContact>();
         CollisionIgnorer.Attach(shooter, bullet);
         CollisionIgnorer ignorer = bullet.GetComponentInChildren<CollisionIgnorer>();
         Assert.True(ignorer.GetComponent<Collider2D>().isTrigger);
+        Assert.Equal(new Vector2(0.2f, 0.1f), ignorer.GetComponent<BoxCollider2D>().size);
         Assert.True(Physics2D.GetIgnoreCollision(shooter.collider2D, bullet.collider2D));
         bullet.SendMessage("OnTriggerEnter2D", shooter.collider2D);
         ignorer.SendMessage("OnTriggerExit2D", shooter.collider2D);

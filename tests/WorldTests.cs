@@ -149,23 +149,37 @@ public class BeatTests : EngineTest
     public void ColourAndScaleBehavioursFadeAndPulse()
     {
         Synchronizer();
-        GameObject observer = Observed(SynchronizerData.BeatType.OnBeat);
-        BeatColorBehavior colour = observer.AddComponent<BeatColorBehavior>();
+        // The subscriber comes first, so its Start inserts it before the scale behaviour's Start.
+        var dancer = new GameObject("Dancer");
+        dancer.transform.localScale = new Vector3(3, 3, 1);
+        dancer.AddComponent<BeatSubscriber>().subscriptor_tag = "Beat";
+        var pad = new GameObject("Pad");
+        pad.transform.localScale = new Vector3(1, 2, 1);
+        GameObject observer = null;
+        BeatColorBehavior colour = null;
+        EngineHost.Build(() =>
+        {
+            observer = Observed(SynchronizerData.BeatType.OnBeat);
+            observer.tag = "Beat";
+            observer.AddComponent<BeatScaleBehavior>().objectsAffected.Add(pad.transform);
+            colour = observer.AddComponent<BeatColorBehavior>();
+        });
         colour.colors = new[] { Color.red, Color.blue };
         SpriteRenderer sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
         colour.Insert(sprite.gameObject);
-        BeatScaleBehavior scale = observer.AddComponent<BeatScaleBehavior>();
-        var box = new GameObject("Box");
-        box.transform.localScale = new Vector3(2, 2, 2);
-        scale.Insert(box);
 
         EngineHost.Frames(11, 0.1f);
         Assert.Equal(new Color(1, 0, 0), sprite.color);
-        Assert.Equal(new Vector3(4, 4, 4), box.transform.localScale);
+        Assert.Equal(new Vector3(2, 4, 2), pad.transform.localScale);
+        Assert.Equal(new Vector3(6, 6, 2), dancer.transform.localScale);
         EngineHost.Frame(0.1f);
-        Assert.Equal(new Vector3(2, 2, 2), box.transform.localScale);
+        Assert.Equal(new Vector3(1, 2, 1), pad.transform.localScale);
+        Assert.Equal(new Vector3(3, 3, 1), dancer.transform.localScale);
         EngineHost.Frames(4, 0.1f);
         Assert.Equal(new Color(0, 0, 1), sprite.color);
+        Object.Destroy(observer);
+        EngineHost.Frame();
+        Assert.DoesNotContain(EngineHost.log, line => line.Contains("Exception"));
     }
 
     [Fact]

@@ -35,9 +35,13 @@ namespace UnityEngine
         public static readonly List<string> openedUrls = new List<string>();
         public static bool quitRequested { get; internal set; }
 
-        /// <summary>Empties the world: objects, scenes, assets, time, input, logs and saved settings cache.</summary>
+        /// <summary>
+        /// Empties the world: objects (destroyed as when Unity stops playing, with OnDisable and
+        /// OnDestroy), scenes, assets, time, input, logs and saved settings cache.
+        /// </summary>
         public static void Reset()
         {
+            DestroyObjects(objects.FindAll(go => go.transform.parent == null));
             foreach (GameObject go in objects)
             {
                 go.destroyed = true;
@@ -56,6 +60,7 @@ namespace UnityEngine
             log.Clear();
             openedUrls.Clear();
             quitRequested = false;
+            Application.platform = RuntimePlatform.LinuxPlayer;
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Reload();
@@ -72,6 +77,12 @@ namespace UnityEngine
         {
             Input.nextMouse = held;
             Input.nextMousePosition = position;
+        }
+
+        /// <summary>The platform the scripts run on, such as a phone, whose players read touches.</summary>
+        public static void SetPlatform(RuntimePlatform platform)
+        {
+            Application.platform = platform;
         }
 
         public static void SetTouches(params Touch[] touches)
@@ -182,8 +193,7 @@ namespace UnityEngine
         {
             string name = pendingScene;
             pendingScene = null;
-            foreach (GameObject go in objects.ToArray())
-                if (go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
+            DestroyObjects(objects.FindAll(go => go.transform.parent == null && !go.keepOnLoad));
             loadedScene = name;
             Build(scenes[name]);
             int index = sceneNames.IndexOf(name);
@@ -267,36 +277,49 @@ namespace UnityEngine
             var go = o as GameObject;
             if (go != null)
             {
-                var subtree = new List<GameObject>();
-                go.Collect(subtree);
-                foreach (GameObject g in subtree)
-                    foreach (Component c in g.components.ToArray()) DestroyComponent(c);
-                foreach (GameObject g in subtree)
-                {
-                    g.destroyed = true;
-                    objects.Remove(g);
-                }
-                if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
+                DestroyObjects(new List<GameObject> { go });
                 return;
             }
             var comp = o as Component;
             if (comp != null)
             {
+                DisableComponent(comp);
                 DestroyComponent(comp);
                 comp.gameObject.components.Remove(comp);
             }
             else o.destroyed = true;
         }
 
+        /// <summary>As Unity does, every script of the objects gets OnDisable before any gets OnDestroy.</summary>
+        private static void DestroyObjects(List<GameObject> roots)
+        {
+            var subtree = new List<GameObject>();
+            foreach (GameObject root in roots) root.Collect(subtree);
+            foreach (GameObject g in subtree)
+                foreach (Component c in g.components.ToArray()) DisableComponent(c);
+            foreach (GameObject g in subtree)
+                foreach (Component c in g.components.ToArray()) DestroyComponent(c);
+            foreach (GameObject g in subtree)
+            {
+                g.destroyed = true;
+                objects.Remove(g);
+            }
+            foreach (GameObject root in roots)
+                if (root.transform.parent != null) root.transform.parent.children.Remove(root.transform);
+        }
+
+        private static void DisableComponent(Component c)
+        {
+            var mb = c as MonoBehaviour;
+            if (mb != null && mb.awoken && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy)
+                Call(mb, "OnDisable", null, false);
+        }
+
         private static void DestroyComponent(Component c)
         {
             if (c.destroyed) return;
             var mb = c as MonoBehaviour;
-            if (mb != null && mb.awoken)
-            {
-                if (mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable", null, false);
-                Call(mb, "OnDestroy", null, false);
-            }
+            if (mb != null && mb.awoken) Call(mb, "OnDestroy", null, false);
             c.destroyed = true;
             coroutines.RemoveAll(co => co.owner == c);
             invokes.RemoveAll(i => i.owner == c);

@@ -7,8 +7,8 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
-        public Vector2 center;
+        public bool isTrigger { get; set; }
+        public Vector2 center { get; set; }
 
         internal Vector2 WorldCenter
         {
@@ -20,7 +20,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size { get; set; } = Vector2.one;
 
         internal override bool OverlapsCircle(Vector2 point, float radius)
         {
@@ -33,7 +33,7 @@ namespace UnityEngine
 
     public class CircleCollider2D : Collider2D
     {
-        public float radius = 0.5f;
+        public float radius { get; set; } = 0.5f;
 
         internal override bool OverlapsCircle(Vector2 point, float r)
         {

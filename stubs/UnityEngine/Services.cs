@@ -74,7 +74,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        /// <summary>The desktop player unless the host sets another (EngineHost.SetPlatform).</summary>
+        public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
         public static string loadedLevelName { get { return EngineHost.loadedScene; } }
 
         private static string Folder(string variable, string fallback)
