@@ -48,15 +48,19 @@ public class InputTests : EngineTest
         EngineHost.Frame();
     }
 
-    static readonly string[] Notes = { "C", "CS", "D", "DS", "E", "F", "FS", "G", "GS", "A", "AS", "B" };
+    static ChordsInputController ChordButtons()
+    {
+        var input = new ChordsInputController();
+        input.SetControllerPrefab(Controller("C", "CS", "D", "DS", "E", "F", "FS", "G", "GS", "A", "AS", "B"));
+        input.enable();
+        return input;
+    }
 
     [Fact]
     public void ChordButtonsReadPressesAndShowTranslatedMarkedLabels()
     {
         ChordsNoteTranslationSetting.SetNoteTranslation(NoteTranslation.German);
-        var input = new ChordsInputController();
-        input.SetControllerPrefab(Controller(Notes));
-        input.enable();
+        ChordsInputController input = ChordButtons();
         Joystick3[] keys = Object.FindObjectsOfType<Joystick3>();
         Assert.Equal("H", keys[11].GetComponentInChildren<GUIText>().text);
         Assert.Equal("C#", keys[1].GetComponentInChildren<GUIText>().text);
@@ -96,9 +100,7 @@ public class InputTests : EngineTest
     public void OnAPhoneEachFingerPressesAndLiftsItsOwnChordButton()
     {
         EngineHost.SetPlatform(RuntimePlatform.Android);
-        var input = new ChordsInputController();
-        input.SetControllerPrefab(Controller(Notes));
-        input.enable();
+        ChordsInputController input = ChordButtons();
         EngineHost.SetTouches(Finger(0, 40, TouchPhase.Began), Finger(1, 350, TouchPhase.Began));
         EngineHost.Frame();
         Assert.True(input.ButtonDown(InputProcess.ButtonType.F1));
