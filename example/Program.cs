@@ -8,6 +8,7 @@ using Object = UnityEngine.Object;
 /// Does Unity's part for the menu app: loads main_menu and plays each argument as one step of the
 /// player, then prints what the screen shows.
 ///   Name or Name:value   presses a button: calls that public method on the scene's controller
+///                        (not when the screen shows that button disabled)
 ///   click:objectName     clicks a list item (its OnClick, which NGUI sends)
 ///   drag:iconName        swipes the grid until it centres on that icon
 ///   widget=value         sets a toggle or a popup and calls the handler the scene wires to it
@@ -63,6 +64,12 @@ public static class Program
         else
         {
             string[] parts = step.Split(new[] { ':' }, 2);
+            // NGUI sends no click from a disabled button.
+            if (Object.FindObjectsOfType<UIButton>().Any(b => b.name == parts[0] && !b.isEnabled))
+            {
+                Console.WriteLine(parts[0] + " is disabled");
+                return;
+            }
             foreach (MonoBehaviour controller in Object.FindObjectsOfType<MonoBehaviour>())
             {
                 // The scene's own controllers: not the singletons kept across loads.

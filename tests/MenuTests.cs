@@ -97,6 +97,8 @@ public class MenuTests : EngineTest
         Load("select_level");
         Assert.Equal("preview_locked", FindIn("level2", "PreviewSprite"));
         Assert.Equal("Locked. To unlock this level:\n- score 1500 points in Thirds\n", RequirementsText("level2"));
+        Step("LoadLevel");
+        Assert.Equal("select_level", EngineHost.loadedScene);
 
         users.currentUser.levelStats["level1"] = new RythmLevelStats { maxPoints = 1600 };
         users.currentUser.lastLevelPlayed = "level2";
