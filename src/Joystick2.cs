@@ -71,6 +71,12 @@ public class Joystick2 : MonoBehaviour
         enumeratedJoysticks = false;
     }
 
+    void OnDestroy()
+    {
+        // The next Update collects the joysticks again, so the list holds no destroyed one.
+        enumeratedJoysticks = false;
+    }
+
     void ResetJoystick()
     {
         // Release the finger control and set the joystick back to the default position

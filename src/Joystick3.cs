@@ -112,7 +112,7 @@ public class Joystick3 : MonoBehaviour {
 
             // The button will follow our finger with the given offset
             buttonRect.position = guiCenter;
-            buttonRect.size = guiCenter;
+            buttonRect.size = defaultRect.size;
 
             // Let's build the GUI boundary, so we can clamp our finger movements to a rect
             guiBoundary.min.x = defaultRect.x - guiTouchOffset.x;
@@ -132,6 +132,13 @@ public class Joystick3 : MonoBehaviour {
     void Disable()
     {
         gameObject.SetActive(false);
+        enumeratedJoysticks = false;
+    }
+    /// <summary>
+    /// The next Update collects the joysticks again, so the list holds no destroyed one.
+    /// </summary>
+    void OnDestroy()
+    {
         enumeratedJoysticks = false;
     }
     void ResetJoystick()

@@ -53,7 +53,7 @@ public class PngImage : MonoBehaviour {
         timer.Start();
         w.LoadImageIntoTexture(texture);
         Debug.Log("WWW data in:" + timer.ElapsedMilliseconds + "ms");
-        Sprite s = Sprite.Create(texture, new Rect(0, 0, 2048, 2048), pivot);
+        Sprite s = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), pivot);
         //Assign sprite
         SetSprite(s);
     }

@@ -17,7 +17,7 @@ public class PreLoader : MonoBehaviour
             var go = o as GameObject;
             if (go != null)
             {
-                blocks.Add(go.name, go);
+                blocks[go.name] = go;
             }
         }
 
@@ -26,7 +26,7 @@ public class PreLoader : MonoBehaviour
             var go = o as TextAsset;
             if (go != null)
             {
-                bgs.Add(go.name, go);
+                bgs[go.name] = go;
             }
         }
     }

@@ -207,6 +207,15 @@ public class InputTests : EngineTest
         Press(160, 150);
         Assert.False(first.IsFingerDown());
         Assert.True(second.IsFingerDown());
+
+        Object.Destroy(first.gameObject);
+        Object.Destroy(second.gameObject);
+        Release();
+        Joystick3 third = Stick("Third", new Rect(100, 100, 100, 100), false);
+        Joystick3 fourth = Stick("Fourth", new Rect(120, 100, 100, 100), false);
+        Press(160, 150);
+        Assert.False(third.IsFingerDown());
+        Assert.True(fourth.IsFingerDown());
     }
 
     [Fact]

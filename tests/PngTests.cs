@@ -169,6 +169,11 @@ public class PngTests : EngineTest
         Sprite sprite = go.GetComponent<SpriteRenderer>().sprite;
         Assert.Equal(2, sprite.texture.width);
         AssertTexel(sprite.texture, 1, 0, PngWriter.Pixel(1, 0));
+
+        var image = new Image(64, 32) { data = Enumerable.Range(0, 64 * 32 * 4).Select(i => (byte)i).ToArray() };
+        sprite = image.GetSpriteFromImageData(new Vector2(0.5f, 0.5f), go.GetComponent<RawImage>());
+        EngineHost.Frames(30);
+        AssertTexel(sprite.texture, 63, 0, image.data.Skip(image.data.Length - 4).ToArray());
     }
 
     static IEnumerator Task(List<string> log, string name)
@@ -243,6 +248,8 @@ public class PngDecoderTests : EngineTest
         Assert.Equal(channels % 2 == 0, image.has_alpha);
         image = Decode(PngWriter.Png(6, 5, colorType, depth, PngWriter.Filter(rows, channels * bytes)), ok_color_format.OK_COLOR_FORMAT_ARGB);
         Assert.Equal(Expected(6, 5, (x, y) => { byte[] p = rgba(x, y); return new[] { p[3], p[0], p[1], p[2] }; }), image.data);
+        image = Decode(PngWriter.Png(6, 5, colorType, depth, PngWriter.Filter(rows, channels * bytes)), ok_color_format.OK_COLOR_FORMAT_BGRA);
+        Assert.Equal(Expected(6, 5, (x, y) => { byte[] p = rgba(x, y); return new[] { p[2], p[1], p[0], p[3] }; }), image.data);
     }
 
     [Fact]
@@ -251,6 +258,9 @@ public class PngDecoderTests : EngineTest
         Image image = new png_decoder().DecodePng(new Image(), PngWriter.RgbaPng(3, 2), ok_color_format.OK_COLOR_FORMAT_ARGB, true, false);
         Func<int, int, byte[]> argb = (x, y) => { byte[] p = PngWriter.Pixel(x, 1 - y); return new[] { p[3], p[0], p[1], p[2] }; };
         Assert.Equal(Expected(3, 2, argb), image.data);
+        var converted = new Nortetec.Util.buffer_t(8);
+        Nortetec.Util.BitUtil.RGBA8ToARGB(new Nortetec.Util.buffer_t(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }), converted, converted + 8);
+        Assert.Equal(new byte[] { 4, 1, 2, 3, 8, 5, 6, 7 }, converted.buffer);
     }
 
     [Fact]

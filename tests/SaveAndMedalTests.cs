@@ -16,6 +16,9 @@ public class SaveAndMedalTests : EngineTest
         Assert.Equal(1200, loaded.scores[0].score);
         SaveManager.DeleteSaves("level1_hiscore.save");
         Assert.False(SaveManager.ExistSaveData("level1_hiscore.save"));
+        SaveManager.Save("users.save", hiscores);
+        RythmUsers users;
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => SaveManager.Load("users.save", out users));
     }
 
     [Fact]

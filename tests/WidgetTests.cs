@@ -90,7 +90,7 @@ public class WidgetTests : EngineTest
         image.allign = UtilAllign.Right;
         image.box = new Rect(-0.4f, 0.1f, 0.2f, 0.2f);
         EngineHost.Frame();
-        AssertNear(new Rect(50, 100, 700, 200), label.AdjustBounds());
+        AssertNear(new Rect(50, 100, 200, 200), label.AdjustBounds());
         AssertNear(new Rect(800, 50, 100, 100), image.AdjustBounds());
 
         new GameObject("Camera").AddComponent<Camera>().transform.position = new Vector3(0, 0, -10);

@@ -49,6 +49,11 @@ public class StreamedWorldTests : EngineTest
         Assert.Equal(new Vector3(100, -4, 0), start.transform.Find(start.name + ".D").position);
         Assert.Equal(39, start.transform.Find(start.name + ".L").GetComponent<BoundLoader>().coord.x);
         Assert.True(PreLoader.blocks.ContainsKey("Block_Scene41.0"));
+        PreLoader again = new GameObject("PreLoader").AddComponent<PreLoader>();
+        again.boundsprefab = preLoader.boundsprefab;
+        again.initCoords = preLoader.initCoords;
+        EngineHost.Frames(2);
+        Assert.DoesNotContain(EngineHost.log, line => line.Contains("Exception"));
 
         var player = new GameObject("Player");
         player.AddComponent<BoundsEnter>();
@@ -143,6 +148,7 @@ public class BeatTests : EngineTest
         Assert.Equal(1.1, sync.audio.scheduledTime, 6);
         Assert.Equal(new[] { 1.1, 1.6 }, beats.Select(b => System.Math.Round(b, 1)).ToArray());
         Assert.Equal(90f, dancer.transform.eulerAngles.z, 3);
+        Assert.Equal(3f, SynchronizerData.BeatDecimalValues.values[4]);
     }
 
     [Fact]
@@ -235,5 +241,12 @@ public class GeneratedAudioTests : EngineTest
         generator.PlayClip(2.5);
         generator.PlayClip(4);
         Assert.Equal(2.5, generator.source.scheduledTime);
+
+        AudioClip stereo = AudioClip.Create("stereo", 2, 2, 10, false, false);
+        stereo.SetData(new float[] { 1, 3, 5, 7 }, 0);
+        generator = new GameObject("Stereo").AddComponent<AudioClipGenerator>();
+        generator.GenerateClip(stereo, new List<double> { 0.1 });
+        generator.source.clip.GetData(mixed, 0);
+        Assert.Equal(new float[] { 0, 2, 6 }, mixed.Take(3).ToArray());
     }
 }

@@ -16,9 +16,9 @@ namespace Nortetec {
 			 	// wide screens.
 			 	calcSize = new Vector2(box.width*Screen.height, box.height*Screen.height);
 			} else {
-				// Relative size is the box's far corner minus its position, passed through the
-				// centred conversion, which adds half the screen width to x.
-				calcSize = Pos2PixelsCentered(new Rect(box.size.x-box.position.x, box.size.y-box.position.y, 0, 0));
+				// Relative size is the box's far corner minus its position, in screen heights like
+				// an absolute one.
+				calcSize = Pos2PixelsLeft(new Rect(box.size.x-box.position.x, box.size.y-box.position.y, 0, 0));
 			}
 			
 			if ( allign == UtilAllign.Center) {

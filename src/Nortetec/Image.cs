@@ -196,7 +196,7 @@ namespace Nortetec {
 		public IEnumerator FillTextureWithDataAsync(Texture2D texture) {
 			System.Diagnostics.Stopwatch timer = new System.Diagnostics.Stopwatch();
 
-			int lines = 0;
+			timer.Start();
 
 			int k = 0;
 			Color c = new Color();
@@ -210,11 +210,11 @@ namespace Nortetec {
 
 					texture.SetPixel(y, x, c);
 
-					// The post-increment compares the count before adding one, so the pause comes
-					// after every 130 pixels.
-					if (lines++ > 128) {
-						lines = 0;
-						yield return new WaitForSeconds(0.25f);
+					// After 4 ms of pixels the rest waits for the next frame.
+					if (timer.ElapsedMilliseconds > 4) {
+						yield return new WaitForEndOfFrame();
+						timer.Reset();
+						timer.Start();
 					}
 				}
 			}

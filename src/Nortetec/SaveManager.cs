@@ -34,9 +34,10 @@ namespace Nortetec
 
         public static void Save<T>(string name, T data)
         {
-            var f = File.Create(Application.persistentDataPath + "/" + name);
-            serializer.Serialize<T>(f, data);
-            f.Close();
+            using (var f = File.Create(Application.persistentDataPath + "/" + name))
+            {
+                serializer.Serialize<T>(f, data);
+            }
         }
 
         public static void Load<T>(string name, out T data) where T : class
@@ -45,9 +46,10 @@ namespace Nortetec
             if (ExistSaveData(name))
             {
                 string path = Application.persistentDataPath + "/" + name;
-                var f = File.Open(path, FileMode.Open);
-                data = serializer.DeSerialize<T>(f);
-                f.Close();
+                using (var f = File.Open(path, FileMode.Open))
+                {
+                    data = serializer.DeSerialize<T>(f);
+                }
             }
         }
     }

@@ -28,8 +28,8 @@ public class BeatSynchronizer : MonoBehaviour
 namespace SynchronizerData
 {
 		/// <summary>
-		/// Note lengths in quarter notes, whole first after a leading 0. Dotted entries divide by
-		/// 1.5, e.g. 2 / 1.5 ≈ 1.33.
+		/// Note lengths in quarter notes, whole first after a leading 0. Dotted entries are 1.5
+		/// times their plain note, e.g. a dotted half is 2 * 1.5 = 3.
 		/// </summary>
 		public struct BeatDecimalValues
 		{
@@ -49,15 +49,15 @@ namespace SynchronizerData
 		*/
 				public static float[] values={0,
 				4,                          //whole 
-				4 / dottedBeatModifier,     //dotted whole
+				4 * dottedBeatModifier,     //dotted whole
 				2,							//half 	
-				2 / dottedBeatModifier,     //dotted half	
+				2 * dottedBeatModifier,     //dotted half	
 				1,							//quarter 
-				1 / dottedBeatModifier,     //dotted quarter	
+				1 * dottedBeatModifier,     //dotted quarter	
 				1/2f,							//eight
-				1/2f / dottedBeatModifier,		//dotted eight
+				1/2f * dottedBeatModifier,		//dotted eight
 				1/4f,							//sixteenth
-				1/4f / dottedBeatModifier		//dotted sixteenth
+				1/4f * dottedBeatModifier		//dotted sixteenth
 				};
 		}
 		

@@ -38,8 +38,14 @@ namespace Nortetec.Audio{
 		public void GenerateClip (AudioClip theClip, List<double> timesInSecs, double offset)
 		{
 			clip = theClip;
-			float[] theClipData = new float[clip.channels * clip.samples];
-			clip.GetData (theClipData, 0);
+			int channels = clip.channels;
+			float[] interleaved = new float[channels * clip.samples];
+			clip.GetData (interleaved, 0);
+			// The generated clip is mono, so each frame of the source is averaged over its channels.
+			float[] theClipData = new float[clip.samples];
+			for (int i=0; i<interleaved.Length; i++) {
+				theClipData [i / channels] += interleaved [i] / channels;
+			}
 			
 			float oldClipTime = clip.length;
 			int frequency = clip.frequency;

@@ -971,6 +971,8 @@ namespace Nortetec.Decoders
         {
             uint dest_scanline_bytes = (uint)(image.width * 4);
             bool alpha_first = color_format == ok_color_format.OK_COLOR_FORMAT_ARGB;
+            // Cleared for this row only where the row was already written swapped.
+            bool byteswap = should_byteswap;
 
 
             if (interlace_method == 0) 
@@ -1009,6 +1011,7 @@ namespace Nortetec.Decoders
             else if (color_type == COLOR_TYPE_RGB && bit_depth == 8 && !has_single_transparent_color)
             {
                 blit_funct(src, dst_start, dst_end);
+                byteswap = false;
             }
             else if (color_type == COLOR_TYPE_GRAYSCALE_WITH_ALPHA && bit_depth == 8)
             {
@@ -1254,10 +1257,10 @@ namespace Nortetec.Decoders
                 }
 
 
-                should_byteswap = false;
+                byteswap = false;
             }
 
-            if (should_byteswap) 
+            if (byteswap) 
             {
                 if (has_full_alpha && src_is_premultiplied && !dst_is_premultiplied) 
                 {

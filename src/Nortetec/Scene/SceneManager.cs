@@ -7,7 +7,7 @@ namespace Nortetec.Scene
     {
         public void Stack(List<String> sceneStack, string scene)
         {
-            for (int i=0; i<sceneStack.Count-1; i++)
+            for (int i=0; i<sceneStack.Count; i++)
             {
                 if (sceneStack[i].Equals(scene))
                 {

@@ -263,10 +263,6 @@ namespace Nortetec.Util
             }
         }
 
-        /// <summary>
-        /// Despite the name, bytes are copied in the same order, so the output keeps the source
-        /// channel order.
-        /// </summary>
         public static void RGBA8ToARGB(buffer_t src, buffer_t dst_start, buffer_t dst_end)
         {
             buffer_t dst = new buffer_t(dst_start);
@@ -274,10 +270,10 @@ namespace Nortetec.Util
             int size = (int)(dst_end - dst);
             for (int i = 0; i < size; i += 4)
             {
-                dst[0] = (byte)(src[0]);
-                dst[1] = (byte)(src[1]);
-                dst[2] = (byte)(src[2]);
-                dst[3] = (byte)(src[3]);
+                dst[0] = (byte)(src[3]);
+                dst[1] = (byte)(src[0]);
+                dst[2] = (byte)(src[1]);
+                dst[3] = (byte)(src[2]);
 
                 src.Add(4);
                 dst.Add(4);
